@@ -1,0 +1,7 @@
+using System;
+
+static class GlobalConstants {
+
+    public static readonly DateTime DropDeadDate = DateTime.MaxValue;
+   
+}

@@ -1,0 +1,4 @@
+internal static class GlobalConstants
+{
+    public static readonly System.DateTime DropDeadDate = System.DateTime.MaxValue;
+}
