@@ -11,7 +11,6 @@ using TFTPServer.Service.PacketParser;
 using DataStorage;
 
 using System.Diagnostics;
-using TFTPUtils;
 using TFTPServerStringResources;
 
 using TranslationManager;
@@ -278,17 +277,17 @@ namespace TFTPServer.Service
                 = TFTPServer.Current.CheckPermision((UInt16)packet.OpCode, packet.Sender.Address.ToString());
             switch (accessResult)
             {
-                case SecurityCheckResults.NoError:
+                case SecurityCheckResults.ActionsAreAllowed:
                     return true;
-                case SecurityCheckResults.NoGet:
+                case SecurityCheckResults.ReceivingIsProhibited:
                     TFTPServer.Current.WriteError(packet, TFTPServerStrings.TFTPServerService_ConnectionPool_NoGet);
                     AddToBadRequest(packet);
                     return false;
-                case SecurityCheckResults.NoPut:
+                case SecurityCheckResults.TransmittingIsProhibited:
                     TFTPServer.Current.WriteError(packet, TFTPServerStrings.TFTPServerService_ConnectionPool_NoPut);
                     AddToBadRequest(packet);
                     return false;
-                case SecurityCheckResults.NotAllowedIP:
+                case SecurityCheckResults.SuchIpIsProhibited:
                     TFTPServer.Current.WriteError(packet, TFTPServerStrings.TFTPServerService_ConnectionPool_NotAllowedIp);
                     AddToBadRequest(packet);
                     return false;

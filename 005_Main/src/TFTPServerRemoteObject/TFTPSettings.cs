@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using ValteMex.Logging;
-using TFTPUtils;
 
 namespace TFTPServer.Service
 {

@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading;
 using ValteMex.Logging;
 using TFTPServer.Service.PacketParser;
-using TFTPUtils;
 using TFTPServerStringResources;
 
 namespace TFTPServer.Service

@@ -5,7 +5,6 @@ using System.ServiceProcess;
 using System.Configuration.Install;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using TFTPServer.Core;
 
 namespace TFTPServer.Service
 {

@@ -83,7 +83,7 @@ namespace TFTPServer.Service
             return (ushort)((data[currentReadingIndex++] << 8) + data[currentReadingIndex++]);
         }
 
-        public TFTPServer.Service.PacketParser.Packet.OpCodes ReadOpCode()
+        public Packet.OpCodes ReadOpCode()
         {
             return (Packet.OpCodes)this.ReadUShort();
         }

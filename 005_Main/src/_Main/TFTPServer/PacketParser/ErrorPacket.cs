@@ -1,6 +1,5 @@
 using System.Text;
 using ValteMex.Logging;
-using TFTPServerRemoteObject;
 using TFTPServerStringResources;
 
 namespace TFTPServer.Service.PacketParser
