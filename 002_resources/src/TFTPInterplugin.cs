@@ -169,7 +169,7 @@ namespace TFTPServer
             {
                 if (_commPort < 0)
                 {
-                    const string confFile = @"ValteMex\TFTPCommPort.conf";
+                    string confFile = Path.Combine("ValteMex", "TFTPCommPort.conf");
 
                     string dir = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                     string path = Path.Combine(dir, confFile);

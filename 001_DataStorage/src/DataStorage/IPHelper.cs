@@ -27,7 +27,7 @@ namespace DataStorage
             {
                 aFamily = AddressFamily.InterNetwork;
                 int maxCidrMask = 32;
-                if (IPAddress.TryParse(parts[0], out ip))
+                if (IPAddress.TryParse(parts[0].Trim(), out ip))
                 {
                     if (ip.AddressFamily == AddressFamily.InterNetworkV6)
                     {

@@ -22,7 +22,7 @@ namespace DataStorage
 		private const FileAttributes FileReadOnlyAttr = FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System;
 		private const FileAttributes FileArchiveAttr = FileAttributes.Archive | FileAttributes.Normal;
 
-        static string settfile = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),"ValteMex\\TFTPSettings.xml");
+        static string settfile = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),"ValteMex", "TFTPSettings.xml");
         private static string SWRootDirectoryLocalizationPath = @"SOFTWARE\ValteMex.Net\TFTP Server\Localization";
 		private string mUsedNIC;
 		private string mRootDir;

@@ -100,13 +100,13 @@ namespace TFTPServer.Service
             {
                 return false;
             }
-            if (newpath.Substring(newpath.Length - 1) != @"\")
+            if (newpath.Substring(newpath.Length - 1) != Path.DirectorySeparatorChar.ToString())
             {
-                newpath += @"\";
+                newpath += Path.DirectorySeparatorChar;
             }
-            if (rootPath.Substring(rootPath.Length - 1) != @"\")
+            if (rootPath.Substring(rootPath.Length - 1) != Path.DirectorySeparatorChar.ToString())
             {
-                rootPath += @"\";
+                rootPath += Path.DirectorySeparatorChar;
             }
 
             if (rootPath.Length <= newpath.Length)
@@ -160,7 +160,7 @@ namespace TFTPServer.Service
                 bool pathOk = false;
                 try
                 {
-                    fileName = Path.Combine(TFTPServer.Current.RootDir, firstPacket.FileName);
+                    fileName = Path.Combine(TFTPServer.Current.RootDir, firstPacket.FileName.Replace('\\', Path.DirectorySeparatorChar));
                     pathOk = VerifyUnderRoot(fileName, TFTPServer.Current.RootDir);
                     if (!TFTPServer.Current.AllowDirectoryJunctions)
                     {
@@ -207,7 +207,7 @@ namespace TFTPServer.Service
 
         private bool HasJunctionInPath(string path)
         {
-            string[] directories = Path.GetDirectoryName(path).Split(new char[] {'\\'});
+            string[] directories = Path.GetDirectoryName(path.Replace('\\', Path.DirectorySeparatorChar)).Split(new char[] {Path.DirectorySeparatorChar});
             string tmpFileName = TFTPServer.Current.RootDir;
             foreach (string directory in directories)
             {

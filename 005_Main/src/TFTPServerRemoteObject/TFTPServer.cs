@@ -71,7 +71,7 @@ namespace TFTPServer.Service
                 this._tchChannelProperties = new Hashtable();
                 this._tchChannelProperties["port"] = Constants.CommPort;
                 this._tchChannelProperties["bindTo"] = "127.0.0.1";
-                this._tcpChannel = new TcpServerChannel(this._tchChannelProperties, null, null);
+                this._tcpChannel = new TcpServerChannel(this._tchChannelProperties, null);
             }
             catch (Exception e)
             {
@@ -246,12 +246,12 @@ namespace TFTPServer.Service
         #region LogStuff
         private void AddLogItem(LogInfo logItem)
         {
-            this._LogContainer.Add(logItem);
+            lock (this._LogContainer) this._LogContainer.Add(logItem); // transfer threads add while remoting reads
         }
 
         public LogInfo[] GetLogItems(bool recentOnly)
         {
-            while (true)
+            lock (this._LogContainer) while (true)
             {
                 if (this._LogContainerCache.Count > TFTPSettings.MAX_LOG_ITEMS + 100)
                 {
@@ -332,7 +332,6 @@ namespace TFTPServer.Service
             this._TFTPSettings.ApplySettings();
         }
 
-        [OneWay]
         public bool Test()
         {
             return true;

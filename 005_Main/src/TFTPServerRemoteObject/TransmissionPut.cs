@@ -57,9 +57,9 @@ namespace TFTPServer.Service
                     }
                     else
                     {
-                        string renameFilename = string.Format("{0}\\{1}{2}",
+                        string renameFilename = Path.Combine(
                             Path.GetDirectoryName(fileName),
-                            Path.GetFileNameWithoutExtension(fileName) + DateTime.Now.ToString("_MM-dd-yy_HH-mm-ss"),
+                            Path.GetFileNameWithoutExtension(fileName) + DateTime.Now.ToString("_MM-dd-yy_HH-mm-ss") +
                             Path.GetExtension(fileName));
                         
                         TFTPServer.Current.WriteInfo(this, TFTPServerStrings.TFTPServerService_Connections_RenamingFileFormatString, TFTPUtils.String.Trim(renameFilename, 256));

@@ -80,7 +80,7 @@ namespace TFTPServer.Service
             byte[] optionValue = new byte[] { Convert.ToByte(false) };
             byte[] optionOutValue = null;
             socket = new Socket(localAddress.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
-            socket.IOControl(-1744830452, optionValue, optionOutValue);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT) socket.IOControl(-1744830452, optionValue, optionOutValue);
             socket.ReceiveBufferSize = 65536;
             socket.SendBufferSize = 65536;
             socket.ReceiveTimeout = -1;             //block on socket.ReceiveFrom()
@@ -216,6 +216,7 @@ namespace TFTPServer.Service
             catch (Exception e)
             {
                 _log.DebugFormat("Caught exception processing initial packet: {0}",e);
+                DoBeginReceiveInternal(); // keep listening after a malformed packet (e.g. a request without its zero terminators)
             }
         }
 

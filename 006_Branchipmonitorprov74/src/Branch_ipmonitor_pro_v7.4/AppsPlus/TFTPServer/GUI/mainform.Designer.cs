@@ -449,7 +449,6 @@ namespace TFTPServer.GUI
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.AutoSize = true;
             this.ClientSize = new System.Drawing.Size(701, 141);
             this.Controls.Add(this.lstLogMsg);
             this.Controls.Add(this.panelBanner);

@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Net.Sockets;
 using System.IO;
 using System.Collections.Generic;
-using TFTPServer.GUI.DataStorage;
+using DataStorage;
 using System.Threading;
 using TFTPServer.GUI.Utility;
 using System.ComponentModel;
@@ -720,14 +720,14 @@ namespace TFTPServer.GUI
 		private void RunLocalHelp(string languageCode)
 		{
 			string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-			string fileName = string.Format("file://{0}\\help\\TFTPServer-{1}.htm", path, languageCode);
+			string fileName = "file://" + Path.Combine(path, "help", string.Format("TFTPServer-{0}.htm", languageCode));
 
 			ValteMex.BrowserLib.Browser.Current.Browse(fileName);
 		}
 
 		private void contentsToolStripMenuItem_Click_1(object sender, EventArgs e)
 		{
-			Help.DisplayTopic(@"ToolsetPHIntroducingTools");
+			ValteMex.BrowserLib.Help.DisplayTopic(@"ToolsetPHIntroducingTools");
 		}
 
 		private void softwareUpdatesToolStripMenuItem_Click_1(object sender, System.EventArgs e)
