@@ -167,6 +167,7 @@ namespace TFTPServer.GUI
 					break;
 
 			}		
+			e.SuppressKeyPress = e.Control; // the form handles its Ctrl shortcuts; Mono's log list (SelectionMode.None) throws on key search
 		}
 
 		protected override void DefWndProc(ref Message m)
@@ -210,9 +211,9 @@ namespace TFTPServer.GUI
         void ServiceStateChecker(object context)
         {
             ManualResetEvent quitEvent = context as ManualResetEvent;
-            try
+            while (!quitEvent.WaitOne(1000, false)) // a failed poll (e.g. the service still starting) must not end the checker
             {
-                while (!quitEvent.WaitOne(1000, false))
+                try
                 {
                     if (Instance.Started)
                     {
@@ -250,7 +251,6 @@ namespace TFTPServer.GUI
                     	}));
                     }
                 }
-            }
             catch (ThreadAbortException)
             {
             }
@@ -262,6 +262,7 @@ namespace TFTPServer.GUI
                         string.Format(TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_MainForm_ServiceErrorFormatString, ex.Message));
                 }
                 mLogger.Error("ServiceStateChecker : " + ex);
+            }
             }
         }
 
