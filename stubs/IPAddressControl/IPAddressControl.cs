@@ -1,3 +1,5 @@
+// Stand-in for the third-party IPAddressControlLib.IPAddressControl, which no package registry serves;
+// only the members that the Add IP range dialog and its designer code use.
 using System.Windows.Forms;
 
 namespace IPAddressControlLib

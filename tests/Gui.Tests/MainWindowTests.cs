@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using LogInfo = TFTPServer.LogInfo;
@@ -94,6 +97,40 @@ namespace Gui.Tests
             Assert.Equal(trayIcon, C<NotifyIcon>("trayIconTFTPServer").Visible);
             // hidden, or minimized (which Xvfb, having no window manager, does not carry out: the window stays shown)
             Assert.Equal(!trayIcon, _form.Visible);
+        }
+
+        [Fact]
+        public void CtrlKeysStayWithTheFormAndDoNotReachTheLog()
+        {
+            Open();
+            KeyEventArgs e = new KeyEventArgs(Keys.Control | Keys.Q);
+            Call(_form, "TFTPServer_KeyDown", _form, e);
+            Assert.True(e.SuppressKeyPress); // else Mono's log list (SelectionMode.None) throws on its key search and the GUI ends
+        }
+
+        [Fact]
+        public void StatusFollowsTheServiceAfterAPollThatFailed()
+        {
+            // the service counts as running (a live "mono-service" in its lock file) but does not answer yet: that poll fails
+            string lockFile = Path.Combine(Path.GetTempPath(), "ValteMex_TFTP_Server.lock");
+            using (Process host = Process.Start("bash", "-c \"exec -a mono-service sleep 30\""))
+            {
+                File.WriteAllText(lockFile, host.Id.ToString());
+                Open();
+                ToolStripStatusLabel status = C<ToolStripStatusLabel>("statusBarService");
+                Pump(() => status.Text == Constants.TFTP_STATUS_ON);
+                host.Kill();
+                File.Delete(lockFile);
+                Pump(() => status.Text == Constants.TFTP_STATUS_OFF);
+            }
+        }
+
+        static void Pump(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < end)
+                Application.DoEvents();
+            Assert.True(condition());
         }
     }
 }
