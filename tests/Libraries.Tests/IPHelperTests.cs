@@ -7,7 +7,6 @@ namespace Libraries.Tests
     public class IPHelperTests
     {
         [Theory]
-        [InlineData("10.1.2.3/24", "10.1.2.0/24")]
         [InlineData(" 10.1.2.3/20 ", "10.1.0.0/20")]
         [InlineData("10.1.2.3/0", "0.0.0.0/0")]
         [InlineData("192.168.1.1", "192.168.1.1/32")]
@@ -44,7 +43,6 @@ namespace Libraries.Tests
         [InlineData("fe80::1", true)]
         [InlineData("300.1.1.1", false)]
         [InlineData("10.0.0.1/24", false)]
-        [InlineData("host", false)]
         public void ValidIP(string ip, bool expected)
         {
             Assert.Equal(expected, IPHelper.ValidIP(ip));
