@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using TFTPServer;
@@ -40,7 +39,7 @@ namespace Service.Tests
     public class ServiceHost : IDisposable
     {
         public static readonly string SettingsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ValteMex", "TFTPSettings.xml");
-        public static readonly string Exe = Path.GetFullPath(typeof(ServiceHost).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "ServiceExe").Value);
+        public static readonly string Exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TFTPService.exe"); // copied beside the tests, as services.table names it
         public static readonly string LogFile = Path.Combine(Path.GetDirectoryName(Exe), "TFTPService.log");
         const string LockFile = "/tmp/vmx-svctests.lock";
 
