@@ -81,6 +81,13 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void LastSendResult_ReadsBackWhatWasStored()
+        {
+            Settings.LastSendResult = SendResultEnum.Failure;
+            Assert.Equal(SendResultEnum.Failure, Settings.LastSendResult);
+        }
+
+        [Fact]
         public void ClearLogBytes_RemovesTheFirstBytes_AndTheFileWhenAllAreCleared()
         {
             StatStorage.ClearLogBytes(3);   // no file: nothing to do

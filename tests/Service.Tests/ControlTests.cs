@@ -54,6 +54,19 @@ namespace Service.Tests
         }
 
         [Fact]
+        public void GetLogItems_ListsEachItemOnce_AndHandsRecentItemsOutOnce()
+        {
+            _svc.CreateFile("twice.bin", 10);
+            _client.Get("twice.bin");
+            Func<LogInfo[], int> mine = items => items.Count(i => i.EndPoint == _client.Me);
+            ServiceHost.Wait(() => mine(Instance.GetLogItems(false)) >= 2, "two log items");
+            Assert.Equal(2, mine(Instance.GetLogItems(false)));
+            Assert.Equal(2, mine(Instance.GetLogItems(true)));   // a full-list call in between keeps them recent
+            Assert.Equal(0, mine(Instance.GetLogItems(true)));
+            Assert.Equal(2, mine(Instance.GetLogItems(false)));
+        }
+
+        [Fact]
         public void Refusals_FollowTheSecuritySettings()
         {
             _svc.CreateFile("guarded.bin", 10);

@@ -481,7 +481,7 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
                     using (RegistryKey key = OpenSettingsKey())
                     {
                         if (key == null) return;
-                        key.SetValue(SettingNames.LastSendResult.ToString(), value.ToString());
+                        key.SetValue(SettingNames.LastSendResult.ToString(), ((int)value).ToString());
                         key.Close();
                     }                    
                 }

@@ -246,7 +246,7 @@ namespace TFTPServer.Service
         #region LogStuff
         private void AddLogItem(LogInfo logItem)
         {
-            lock (this._LogContainer) this._LogContainer.Add(logItem); // transfer threads add while remoting reads
+            lock (this._LogContainer) { this._LogContainer.Add(logItem); this._LogContainerCache.Add(logItem); } // transfer threads add while remoting reads
         }
 
         public LogInfo[] GetLogItems(bool recentOnly)
@@ -261,7 +261,6 @@ namespace TFTPServer.Service
                 }
                 else
                 {
-                    this._LogContainerCache.AddRange(this._LogContainer);
                     LogInfo[] arr = null;
                     if (recentOnly) { arr = this._LogContainer.ToArray(); }
                     else { arr = this._LogContainerCache.ToArray(); }
