@@ -261,7 +261,7 @@ namespace TFTPServer
 
             DirectorySecurity dirSecurity = dirInfo.GetAccessControl();
 
-            SecurityIdentifier id = new SecurityIdentifier(WellKnownSidType.AccountDomainAdminsSid, null);
+            SecurityIdentifier id = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
 
             // Add the rule for the directory itself   
             // This doesn't have any inheritance, so it applies only to the directory itself.
@@ -410,7 +410,14 @@ namespace TFTPServer
 					{
 						if (TFTPserviceController.Status == ServiceControllerStatus.StopPending)
 						{
-							TFTPserviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(WaitTime));
+							try
+							{
+								TFTPserviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(WaitTime));
+							}
+							catch (System.ServiceProcess.TimeoutException)
+							{
+								TFTPserviceStopped = false; // still stopping
+							}
 						}
 
 						if (TFTPserviceController.Status == ServiceControllerStatus.Running)
@@ -427,7 +434,14 @@ namespace TFTPServer
 					{
 						if (TFTPserviceController.Status == ServiceControllerStatus.StopPending)
 						{
-							TFTPserviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(WaitTime));
+							try
+							{
+								TFTPserviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(WaitTime));
+							}
+							catch (System.ServiceProcess.TimeoutException)
+							{
+								TFTPserviceStopped = false; // still stopping
+							}
 						}
 
 						if (TFTPserviceController.Status == ServiceControllerStatus.Running)

@@ -17,6 +17,11 @@ namespace System.ServiceProcess
         Running = 4
     }
 
+    /// <summary>What WaitForStatus throws on Windows when the time runs out; Instance.Stop catches it (this stand-in never throws it).</summary>
+    public class TimeoutException : SystemException
+    {
+    }
+
     public class ServiceController : IDisposable
     {
         private const string TableFile = "services.table";

@@ -113,6 +113,16 @@ namespace Gui.Tests
         }
 
         [Fact]
+        public void OpensWhenTheSettingsHoldNoServerBinding()
+        {
+            SaveSettings(s => s.UsedNIC = "");
+            Open();
+            Assert.True(C<RadioButton>("optBindCustom").Checked);
+            Assert.Empty(C<ListBox>("lstServerBindings").Items);
+            Assert.NotEmpty(C<ComboBox>("cbDisplayLanguage").Items); // the rest of the dialog loaded
+        }
+
+        [Fact]
         public void BindingEditsGoToUsedNicAndBadOrDuplicateSubnetsAreRefused()
         {
             SaveSettings(s => s.UsedNIC = "Any");
@@ -145,6 +155,7 @@ namespace Gui.Tests
         [InlineData("{L}/24:All", "{L}")]
         [InlineData("{L}/32:First", "First of: {L}")]
         [InlineData("{L}/33", "")]
+        [InlineData("fe80::1,{L}", "{L}")]           // the last part of an IPv6 address is no option
         [InlineData("192.0.2.254,203.0.113.9", "")]
         public void BindingSummaryNamesTheBoundLocalAddresses(string usedNic, string summary)
         {

@@ -48,7 +48,7 @@ namespace Gui.Tests
                     {
                         Assert.Equal(Constants.TFTP_IS_BUSY_TITLE, boxes[0].Text);
                         Assert.Equal(string.Format(Constants.TFTP_IS_BUSY_BODY, Me), MessageOf(boxes[0]));
-                        Assert.Equal(2, boxes.Count); // then "cannot start"
+                        Assert.Single(boxes); // no "cannot start" after the warning
                     }
                 }
                 Assert.False(main.IsConnected);

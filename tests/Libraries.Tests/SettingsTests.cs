@@ -69,6 +69,22 @@ namespace Libraries.Tests
         }
 
         [Fact]
+        public void LoadSettings_AMissingOrMalformedValueTakesItsDefault_TheRestLoadsAndSaves()
+        {
+            using (new FileRestore(SettingsFile))
+            {
+                File.WriteAllText(SettingsFile, "<root><tftp-settings><config><RootDir value=\"/srv/tftp\"/><AllowAllIP value=\"yes\"/>"
+                    + "<Timeout value=\"5\"/><UsedNIC value=\"10.0.0.0/8:All\"/></config><IPRanges><IPRange start=\"10.0.0.1\" end=\"10.0.0.9\"/></IPRanges></tftp-settings></root>");
+                TFTPSettings s = new TFTPSettings();
+                Assert.Equal(new object[] { "/srv/tftp", true, false, 5, 6, "10.0.0.0/8:All", 1 },
+                    new object[] { s.RootDir, s.AllowAll, s.ShowInTaskTray, s.Timeout, s.Retries, s.UsedNIC, s.SIPList.Count });
+                s.Retries = 2;
+                s.SaveSettings();
+                Assert.Equal(2, new TFTPSettings().Retries);
+            }
+        }
+
+        [Fact]
         public void IPRanges_AddCheckDelete()
         {
             using (new FileRestore(SettingsFile))

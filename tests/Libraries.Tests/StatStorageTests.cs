@@ -83,6 +83,9 @@ namespace Libraries.Tests
         [Fact]
         public void LastSendResult_ReadsBackWhatWasStored()
         {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(SettingsKey))
+                key.DeleteValue("LastSendResult", false);
+            Assert.Equal(SendResultEnum.NotSet, Settings.LastSendResult); // nothing sent yet
             Settings.LastSendResult = SendResultEnum.Failure;
             Assert.Equal(SendResultEnum.Failure, Settings.LastSendResult);
         }

@@ -32,8 +32,12 @@ namespace Service.Tests
             Instance.Timeout = 5;
             Instance.TransmitOnly = false;
             Assert.Equal(1, Instance.Timeout);   // pending until ApplySettings
+            var usedNic = Type.GetType("TFTPServer.Service.TFTPServer, TFTPService").GetProperty("UsedNIC");
+            object server = Activator.GetObject(usedNic.DeclaringType, Constants.RemoteObjectUrl); // the service's own object, beyond ITFTPServer
+            usedNic.SetMethod.Invoke(server, new object[] { "127.0.0.1/32:All" });
             Instance.ApplySettings();
             Assert.Equal(5, Instance.Timeout);
+            Assert.Equal("127.0.0.1/32:All", usedNic.GetMethod.Invoke(server, null));
             Assert.False(Instance.TransmitOnly);
             XElement config = XDocument.Load(ServiceHost.SettingsFile).Root.Element("tftp-settings").Element("config");
             Assert.Equal("5", config.Element("Timeout").Attribute("value").Value);

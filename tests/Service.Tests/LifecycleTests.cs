@@ -46,13 +46,14 @@ namespace Service.Tests
         [Theory] // "Any" binds the wildcard addresses, an address of this host only itself; an address it lacks is not bound at all
         [InlineData("Any")]
         [InlineData("host")]
+        [InlineData("fe80::1,host")]   // an IPv6 address without an option: its last part is no option
         [InlineData("203.0.113.77")]
         public void Binds_TheAddressesThatUsedNicSelects(string usedNic)
         {
             IPAddress own = Dns.GetHostEntry(string.Empty).AddressList.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork);
-            if (usedNic == "host") usedNic = own.ToString();
+            usedNic = usedNic.Replace("host", own.ToString());
             string[] expected = usedNic == "Any" ? new[] { "00000000", "00000000000000000000000000000000" }.Take(Socket.OSSupportsIPv6 ? 2 : 1).ToArray()
-                : usedNic == own.ToString() ? new[] { string.Concat(own.GetAddressBytes().Reverse().Select(b => b.ToString("X2"))) } : new string[0];
+                : usedNic.Split(',').Contains(own.ToString()) ? new[] { string.Concat(own.GetAddressBytes().Reverse().Select(b => b.ToString("X2"))) } : new string[0];
             _svc.Start(new Cfg { UsedNIC = usedNic }, expectUdp: usedNic == "Any");
             if (expected.Length != 1) Assert.Equal(usedNic == "Any", _client.Request(Numbered(ACK, 0), 1000) != null); // answers on loopback
             else Thread.Sleep(1000);

@@ -241,12 +241,14 @@ namespace DataStorage
                     mXmlDataStore.LoadXml(StandartXML.TFTSettings);
                     mSelectedLanguage = TranslationHelper.GetPrimaryLanguageCode(TFTPSettings.SWRootDirectoryLocalizationPath);
                 }
-                mAllowAll = System.Convert.ToBoolean(mXmlDataStore.GetElementsByTagName("AllowAllIP")[0].Attributes[0].Value);
-                mReceiveOnly = System.Convert.ToBoolean(mXmlDataStore.GetElementsByTagName("ReceiveOnly")[0].Attributes[0].Value);
-                mTransmitOnly = System.Convert.ToBoolean(mXmlDataStore.GetElementsByTagName("TransmitOnly")[0].Attributes[0].Value);
-                mRootDir = System.Convert.ToString(mXmlDataStore.GetElementsByTagName("RootDir")[0].Attributes[0].Value);
-                mAutoSystemStartup = System.Convert.ToBoolean(mXmlDataStore.GetElementsByTagName("AutoSystemStartUp")[0].Attributes[0].Value);
-                mShowInTaskTray = System.Convert.ToBoolean(mXmlDataStore.GetElementsByTagName("TaskTray")[0].Attributes[0].Value);
+                mNodePointerConfig = mXmlDataStore.SelectSingleNode(@"root/tftp-settings/config");
+                mNodePointerIPRanges = mXmlDataStore.SelectSingleNode(@"root/tftp-settings/IPRanges");
+                mAllowAll = GetSetting("AllowAllIP", true);
+                mReceiveOnly = GetSetting("ReceiveOnly", false);
+                mTransmitOnly = GetSetting("TransmitOnly", false);
+                mRootDir = GetSetting("RootDir", string.Empty);
+                mAutoSystemStartup = GetSetting("AutoSystemStartUp", false);
+                mShowInTaskTray = GetSetting("TaskTray", false);
                 mNodesIPRange = mXmlDataStore.GetElementsByTagName("IPRange");
                 if (mXmlDataStore.GetElementsByTagName("SelectedLanguage")[0] != null && string.IsNullOrEmpty(mSelectedLanguage))
                 {                    
@@ -254,7 +256,7 @@ namespace DataStorage
                 }
                 if (mXmlDataStore.GetElementsByTagName("ForceAsciiErrorMessages")[0] != null)
                 {
-                    mForceAsciiErrorMessages = System.Convert.ToBoolean(mXmlDataStore.GetElementsByTagName("ForceAsciiErrorMessages")[0].Attributes[0].Value);
+                    mForceAsciiErrorMessages = GetSetting("ForceAsciiErrorMessages", false);
                 }
                 else
                 {
@@ -262,7 +264,7 @@ namespace DataStorage
                 }
                 if (mXmlDataStore.GetElementsByTagName("Timeout")[0] != null)
                 {
-                    mTimeout = System.Convert.ToInt32(mXmlDataStore.GetElementsByTagName("Timeout")[0].Attributes[0].Value);
+                    mTimeout = GetSetting("Timeout", 3);
                 }
                 else
                 {
@@ -270,7 +272,7 @@ namespace DataStorage
                 }
                 if (mXmlDataStore.GetElementsByTagName("Retries")[0] != null)
                 {
-                    mRetries = System.Convert.ToInt32(mXmlDataStore.GetElementsByTagName("Retries")[0].Attributes[0].Value);
+                    mRetries = GetSetting("Retries", 6);
                 }
                 else
                 {
@@ -278,7 +280,7 @@ namespace DataStorage
                 }
                 if (mXmlDataStore.GetElementsByTagName("RenameExistingFiles")[0] != null)
                 {
-                    mRenameExistingFiles = System.Convert.ToBoolean(mXmlDataStore.GetElementsByTagName("RenameExistingFiles")[0].Attributes[0].Value);
+                    mRenameExistingFiles = GetSetting("RenameExistingFiles", false);
                 }
                 else
                 {
@@ -286,7 +288,7 @@ namespace DataStorage
                 }
                 if (mXmlDataStore.GetElementsByTagName("UsedNIC")[0] != null)
                 {
-                    mUsedNIC = System.Convert.ToString(mXmlDataStore.GetElementsByTagName("UsedNIC")[0].Attributes[0].Value);
+                    mUsedNIC = GetSetting("UsedNIC", "Any");
                 }
                 else
                 {
@@ -295,22 +297,35 @@ namespace DataStorage
 
                 if (mXmlDataStore.GetElementsByTagName("AllowDirectoryJunctions")[0] != null)
                 {
-                    this.AllowDirectoryJunctions = System.Convert.ToBoolean(mXmlDataStore.GetElementsByTagName("AllowDirectoryJunctions")[0].Attributes[0].Value);
+                    this.AllowDirectoryJunctions = GetSetting("AllowDirectoryJunctions", false);
                 }
                 else
                 {
                     this.AllowDirectoryJunctions = false;
                 }
                 this.LoadIPRangeList();
-
-                mNodePointerConfig = mXmlDataStore.SelectSingleNode(@"root/tftp-settings/config");
-                mNodePointerIPRanges = mXmlDataStore.SelectSingleNode(@"root/tftp-settings/IPRanges");
             }
             catch (System.Exception err)
             {
                 mLogger.ErrorFormat("Failed loading settings, because of error: {0}", err.ToString());
             }
 		}
+
+        /// <summary>
+        /// Reads the value of one setting; a missing or malformed value gives its default.
+        /// </summary>
+        private T GetSetting<T>(string keyName, T defaultValue)
+        {
+            try
+            {
+                return (T)System.Convert.ChangeType(mXmlDataStore.GetElementsByTagName(keyName)[0].Attributes[0].Value, typeof(T));
+            }
+            catch (System.Exception e)
+            {
+                mLogger.WarnFormat("Failed loading setting {0}, using {1}, because of error: {2}", keyName, defaultValue, e.Message);
+                return defaultValue;
+            }
+        }
 		
         private void LoadIPRangeList()
 		{

@@ -454,7 +454,7 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
                     using (RegistryKey key = OpenSettingsKey())
                     {
                         if (key == null) return SendResultEnum.NotSet;                        
-                        string strVal = key.GetValue(SettingNames.LastSendResult.ToString(), 0).ToString();
+                        string strVal = key.GetValue(SettingNames.LastSendResult.ToString(), (int)SendResultEnum.NotSet).ToString();
                         key.Close();
                         if (int.TryParse(strVal, out val))
                         {

@@ -100,6 +100,7 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
                     {
                         countryCode = val.ToString();
                     }
+                    key.Close();
                 }
 
                 if (string.IsNullOrEmpty(countryCode))
@@ -297,7 +298,7 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
             string exeDir = dir + Path.DirectorySeparatorChar;
             if (File.Exists(exeDir + APP_NAME))
             {
-                Process.Start(exeDir + APP_NAME, string.Format("SENDLOGFILE /mtname:{0} /settingskey:{1}", QuoteArgument(microToolName), QuoteArgument(Settings.SettingsKey)));
+                Process.Start(exeDir + APP_NAME, string.Format("SENDLOGFILE /mtname:{0} /settingskey:{1}", QuoteArgument(microToolName), QuoteArgument(Settings.SettingsKey)))?.Dispose();
             }
         }
 
@@ -387,7 +388,7 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
                 string serviceFilePath = StatStorage.GetLogFileAbsolutePathForService();
                 if (File.Exists(serviceFilePath))
                 {
-                    WriteFormattedText(File.ReadAllText(serviceFilePath));
+                    File.AppendAllText(GetLogFileAbsolutePath(), File.ReadAllText(serviceFilePath)); // a failed append keeps the service log
                     File.Delete(serviceFilePath);
                 }
 

@@ -159,6 +159,10 @@ namespace TFTPServer.Service
                 {
                     firstOnly = true;
                 }
+                else if (!option.Trim().Equals("All", StringComparison.OrdinalIgnoreCase) && !option.Trim().Equals("First", StringComparison.OrdinalIgnoreCase))
+                {
+                    option = string.Empty; // the last part of an IPv6 address, no option
+                }
             }
             int optionStart = usedNic.IndexOf(option) - 1;
             string subnetsStr = optionStart >= 0 ? usedNic.Remove(optionStart) : usedNic;
@@ -411,6 +415,7 @@ namespace TFTPServer.Service
         private void UtilizeTimerTick(object state, ElapsedEventArgs e)
         {
             TranslationHelper.ApplyLocalization(TranslationHelper.LastAppliedThreadLocalization);
+            if (connections == null) return; // disposed
             timerConnectionCleaner.Stop();
             Utilize();
             timerConnectionCleaner.Start();
@@ -555,6 +560,7 @@ namespace TFTPServer.Service
             Dispose();
         }
 
+        [MethodImpl( MethodImplOptions.Synchronized )]
         public void Dispose()
         {
             if (timerConnectionCleaner != null)
@@ -568,6 +574,12 @@ namespace TFTPServer.Service
                 timerDoSAttekcerCleaner.Stop();
                 timerDoSAttekcerCleaner.Dispose();
                 timerDoSAttekcerCleaner = null;
+            }
+            if (badRequestLimitCleaner != null)
+            {
+                badRequestLimitCleaner.Stop();
+                badRequestLimitCleaner.Dispose();
+                badRequestLimitCleaner = null;
             }
             if (connections != null)
             {
@@ -599,6 +611,7 @@ namespace TFTPServer.Service
         {
             using (_log.Block())
             {
+                if (connections == null) return; // disposed
                 _log.DebugFormat("Processing {0}", packet);
                 if (IsClienADosAttacker(packet))
                 {

@@ -145,7 +145,7 @@ namespace TFTPServer.Service
         #endregion
 
         #region constructor
-        private object transmissionLock = new object();
+        private static readonly object transmissionLock = new object(); // the pool's list is shared by all transmissions
 
         #region constructors
 

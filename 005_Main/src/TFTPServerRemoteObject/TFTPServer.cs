@@ -357,7 +357,7 @@ namespace TFTPServer.Service
                 {
                     string[] addresses = this.UsedNIC.Split(':');
                     string cause = TFTPServerStringResources.TFTPServerStrings.TFTPServerService_TFTPServer_NoAddresses;
-                    if (addresses.Length > 0)
+                    if (addresses[0].Length > 0)
                     {
                         cause = string.Join(Environment.NewLine, addresses[0].Split(','));
                     }

@@ -95,6 +95,8 @@ namespace TFTPServer.Service
                 __log.InfoFormat("SIPList: {0}", string.Join(", ", (string[])this.mSIPList.ToArray(typeof(string))));
                 this.mEIPList = this.mTFTPSettings.EIPList;
                 __log.InfoFormat("EIPList: {0}", string.Join(", ", (string[])this.mEIPList.ToArray(typeof(string))));
+                this.mUsedNIC = this.mTFTPSettings.UsedNIC;
+                __log.InfoFormat("UsedNIC: {0}", this.mUsedNIC);
                 this.mRenameExistingFiles = this.mTFTPSettings.RenameExistingFiles;
                 __log.InfoFormat("RenameExistingFiles: {0}", this.mRenameExistingFiles);
                 this.mForceAsciiErrorMessages = this.mTFTPSettings.ForceAsciiErrorMessages;

@@ -67,7 +67,7 @@ namespace TFTPServer.Service
                         File.Move(fileName, renameFilename);
                     }
                     DateTime end = DateTime.Now.AddSeconds(10);
-                    if (File.Exists(fileName) && end > DateTime.Now)
+                    while (File.Exists(fileName) && end > DateTime.Now)
                     {
                         Thread.Sleep(0);
                     }

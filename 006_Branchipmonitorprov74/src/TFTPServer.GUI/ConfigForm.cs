@@ -270,9 +270,10 @@ namespace TFTPServer.GUI
             tStausTFTPService.Enabled = false;
             btnStart.Enabled = false;
             this.Refresh();
+            string strClientName = null;
             try
             {
-                string strClientName = NetWorkUtility.GetTFTPProcessName();
+                strClientName = NetWorkUtility.GetTFTPProcessName();
                 if (strClientName != null)
                 {
                     this.UseWaitCursor = false;
@@ -294,9 +295,10 @@ namespace TFTPServer.GUI
                 this.UseWaitCursor = false;
                 if (!IsConnected)
                 {
-                    MessageBox.Show(TFTPServerStrings.TFTPServerGUI_ConfigForm_Msg_CannotStartService,
-                                    TFTPServerStrings.TFTPServerGUI_ConfigForm_Msg_Error,
-                                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    if (strClientName == null) // the busy port has had its own warning
+                        MessageBox.Show(TFTPServerStrings.TFTPServerGUI_ConfigForm_Msg_CannotStartService,
+                                        TFTPServerStrings.TFTPServerGUI_ConfigForm_Msg_Error,
+                                        MessageBoxButtons.OK, MessageBoxIcon.Error);
                     btnStart.Enabled = true;
                 }
                 tStausTFTPService.Enabled = true;
@@ -406,6 +408,7 @@ namespace TFTPServer.GUI
             AddIPAddrRange frmAddRange = new AddIPAddrRange(mSettings, PermitList);
 
             frmAddRange.ShowDialog(this);
+            frmAddRange.Dispose();
             UpdateRangeGUI();
         }
 
@@ -464,6 +467,10 @@ namespace TFTPServer.GUI
             {
                 mode = tokens[tokens.Length - 1].Trim();
             }
+            if (!mode.Equals("First", StringComparison.OrdinalIgnoreCase) && !mode.Equals("All", StringComparison.OrdinalIgnoreCase))
+            {
+                mode = string.Empty; // the last part of an IPv6 address, no option
+            }
 
             int stringLength = input.IndexOf(mode) - 1;
 
@@ -496,12 +503,16 @@ namespace TFTPServer.GUI
 
         private void LoadServerBinding(string input)
         {
-            string[] subnets = null;
+            string[] subnets = new string[0];
             string mode = string.Empty;
             string[] tokens = input.Split(new char[] { ':' });
             if (tokens.Length > 1)
             {
                 mode = tokens[tokens.Length - 1].Trim();
+            }
+            if (!mode.Equals("First", StringComparison.OrdinalIgnoreCase) && !mode.Equals("All", StringComparison.OrdinalIgnoreCase))
+            {
+                mode = string.Empty; // the last part of an IPv6 address, no option
             }
 
             int stringLength = input.IndexOf(mode) - 1;
@@ -551,6 +562,10 @@ namespace TFTPServer.GUI
             if (splitedOnSemicolon.Length > 1)
             {
                 mode = splitedOnSemicolon[splitedOnSemicolon.Length - 1].Trim();
+            }
+            if (!mode.Equals("First", StringComparison.OrdinalIgnoreCase) && !mode.Equals("All", StringComparison.OrdinalIgnoreCase))
+            {
+                mode = string.Empty; // the last part of an IPv6 address, no option
             }
 
             int stringLength = input.IndexOf(mode) - 1;

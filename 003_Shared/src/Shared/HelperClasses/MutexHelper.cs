@@ -32,7 +32,7 @@ namespace ValteMex.Net.ApplicationImprovementProgram
 
 		static void SetMutexRights(Mutex mtx)
 		{
-			var rule = new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.AccountDomainAdminsSid, null),
+			var rule = new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null),
 													 MutexRights.Synchronize | MutexRights.ReadPermissions | MutexRights.Modify,
 													 AccessControlType.Allow);
 

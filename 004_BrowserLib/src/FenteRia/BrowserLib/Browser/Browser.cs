@@ -93,6 +93,7 @@ namespace ValteMex.BrowserLib
 
                     if (!browserLocation.EndsWith(".exe"))
                         browserLocation = browserLocation.Substring(0, browserLocation.LastIndexOf(".exe") + 4);
+                    registryKey.Close();
                 }
                 catch
                 {
@@ -140,6 +141,7 @@ namespace ValteMex.BrowserLib
                 catch
                 {
                 }
+                ieProcess?.Dispose();
             }
             else
             {

@@ -20,6 +20,7 @@ namespace ValteMex.BrowserLib
             if (install != null)
             {
                 helplocation = (string)install.GetValue(HELP_LOCATION_KEY, String.Empty);
+                install.Close();
             }
 
             if (helplocation == string.Empty)

@@ -19,7 +19,7 @@ namespace TFTPServer.Service
                 {
                     return null;
                 }
-                return str.Length < size ? str : str.Substring(0, size) + "...";
+                return str.Length <= size ? str : str.Substring(0, size) + "...";
             }
         }
     }

@@ -336,7 +336,7 @@ namespace TFTPServer.GUI
                         {
                             if (mLogger.IsDebugEnabled)
                             {
-                                AddLogItem(
+                                this.Invoke(new AddLogItemHandler(AddLogItem), // a thread-pool thread: the list belongs to the UI thread
                                     string.Format(TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_MainForm_RestartErrorFormatString, ex.Message));
                             }
                             mLogger.Warn("RestartTFTPService : " + ex);
@@ -393,11 +393,12 @@ namespace TFTPServer.GUI
             this.UseWaitCursor = true;
             this.Refresh();
 
+            string processName = null;
             try
             {
                 statusBarIP.Text = this.GetIPAddress();
 
-                string processName = NetWorkUtility.GetTFTPProcessName();
+                processName = NetWorkUtility.GetTFTPProcessName();
                 if (processName != null)
                 {
                     this.UseWaitCursor = false;
@@ -425,7 +426,7 @@ namespace TFTPServer.GUI
             finally
             {
                 this.UseWaitCursor = false;
-                if (IsConnected == false)
+                if (IsConnected == false && processName == null) // the busy port has had its own warning
                 {
                     MessageBox.Show(TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_MainForm_Msg_CannotStartService,
                         TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_ConfigForm_Msg_Error, MessageBoxButtons.OK,
