@@ -10,6 +10,16 @@ namespace DataStorage
     public static class IPHelper
     {
         /// <summary>
+        /// Tells whether the last ':' part of a server binding string is its option ("All" or "First"),
+        /// and not the end of an IPv6 address.
+        /// </summary>
+        public static bool IsBindingOption(string part)
+        {
+            part = part.Trim();
+            return part.Equals("All", StringComparison.OrdinalIgnoreCase) || part.Equals("First", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// Transforms an IP-Address or an "address/prefix" string
         /// (for example: "10.1.2.3/24" or "127.0.0.1")
         /// into the subnet address with its CIDR prefix

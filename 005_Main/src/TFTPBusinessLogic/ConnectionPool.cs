@@ -159,7 +159,7 @@ namespace TFTPServer.Service
                 {
                     firstOnly = true;
                 }
-                else if (!option.Trim().Equals("All", StringComparison.OrdinalIgnoreCase) && !option.Trim().Equals("First", StringComparison.OrdinalIgnoreCase))
+                else if (!IPHelper.IsBindingOption(option))
                 {
                     option = string.Empty; // the last part of an IPv6 address, no option
                 }

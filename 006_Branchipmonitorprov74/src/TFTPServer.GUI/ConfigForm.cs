@@ -467,7 +467,7 @@ namespace TFTPServer.GUI
             {
                 mode = tokens[tokens.Length - 1].Trim();
             }
-            if (!mode.Equals("First", StringComparison.OrdinalIgnoreCase) && !mode.Equals("All", StringComparison.OrdinalIgnoreCase))
+            if (!IPHelper.IsBindingOption(mode))
             {
                 mode = string.Empty; // the last part of an IPv6 address, no option
             }
@@ -510,7 +510,7 @@ namespace TFTPServer.GUI
             {
                 mode = tokens[tokens.Length - 1].Trim();
             }
-            if (!mode.Equals("First", StringComparison.OrdinalIgnoreCase) && !mode.Equals("All", StringComparison.OrdinalIgnoreCase))
+            if (!IPHelper.IsBindingOption(mode))
             {
                 mode = string.Empty; // the last part of an IPv6 address, no option
             }
@@ -563,7 +563,7 @@ namespace TFTPServer.GUI
             {
                 mode = splitedOnSemicolon[splitedOnSemicolon.Length - 1].Trim();
             }
-            if (!mode.Equals("First", StringComparison.OrdinalIgnoreCase) && !mode.Equals("All", StringComparison.OrdinalIgnoreCase))
+            if (!IPHelper.IsBindingOption(mode))
             {
                 mode = string.Empty; // the last part of an IPv6 address, no option
             }
