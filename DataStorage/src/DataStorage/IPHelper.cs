@@ -113,21 +113,21 @@ namespace DataStorage
                     mask[bits / 8 - 1] = 255;
                     continue;
                 }
-                byte _mask = 0;
+                byte partialMaskByte = 0;
                 switch (cidrMask - bits)
                 {
-                    case 1: _mask = 128; break;
-                    case 2: _mask = 192; break;
-                    case 3: _mask = 224; break;
-                    case 4: _mask = 240; break;
-                    case 5: _mask = 248; break;
-                    case 6: _mask = 252; break;
-                    case 7: _mask = 254; break;
+                    case 1: partialMaskByte = 128; break;
+                    case 2: partialMaskByte = 192; break;
+                    case 3: partialMaskByte = 224; break;
+                    case 4: partialMaskByte = 240; break;
+                    case 5: partialMaskByte = 248; break;
+                    case 6: partialMaskByte = 252; break;
+                    case 7: partialMaskByte = 254; break;
                 }   // rest
                 if (bits == 0)
-                    mask[0] = _mask;
+                    mask[0] = partialMaskByte;
                 else
-                    mask[bits / 8] = _mask;
+                    mask[bits / 8] = partialMaskByte;
                 bits = cidrMask;
             }
             return mask;

@@ -335,13 +335,13 @@ namespace DataStorage
 			string StartAddr = "";
 			string EndAddr = "";
 			
-			foreach (XmlNode xmlAttr in mNodesIPRange)
+			foreach (XmlNode ipRangeNode in mNodesIPRange)
 			{
-				StartAddr = xmlAttr.Attributes["start"].Value;
-				EndAddr = xmlAttr.Attributes["end"].Value;
+				StartAddr = ipRangeNode.Attributes["start"].Value;
+				EndAddr = ipRangeNode.Attributes["end"].Value;
 				
-				mSIPList.Add(StartAddr.ToString());
-				mEIPList.Add(EndAddr.ToString());	
+				mSIPList.Add(StartAddr);
+				mEIPList.Add(EndAddr);	
 
 			}
 		}
@@ -354,8 +354,7 @@ namespace DataStorage
 
 		public bool CheckIPRange(string SIP, string EIP)
 		{
-			int iIndex = this.FindIPRange(SIP, EIP);
-			return iIndex >= 0;
+			return this.FindIPRange(SIP, EIP) >= 0;
 		}
 
 		public void DeleteIPRange(string startAddr, string endAddr)
@@ -392,8 +391,8 @@ namespace DataStorage
             mNodePointerIPRanges.RemoveAll();
             
             XmlNode   newXmlNode;
-            XmlAttribute att;
-            XmlAttribute att2;
+            XmlAttribute startAttribute;
+            XmlAttribute endAttribute;
 
 			for( int i = 0; i < SIPList.Count; i++ )
 			{				
@@ -401,14 +400,14 @@ namespace DataStorage
 				string tmpEndIpAddress = EIPList[i].ToString();
 
 				newXmlNode = mXmlDataStore.CreateNode(XmlNodeType.Element, "IPRange", String.Empty);
- 				att = mXmlDataStore.CreateAttribute("start");
-				att2 = mXmlDataStore.CreateAttribute("end");
+ 				startAttribute = mXmlDataStore.CreateAttribute("start");
+				endAttribute = mXmlDataStore.CreateAttribute("end");
 	
-				att.Value = tmpStartIpaddress;
-				att2.Value = tmpEndIpAddress;
+				startAttribute.Value = tmpStartIpaddress;
+				endAttribute.Value = tmpEndIpAddress;
 	
-				newXmlNode.Attributes.Append(att);
-				newXmlNode.Attributes.Append(att2);
+				newXmlNode.Attributes.Append(startAttribute);
+				newXmlNode.Attributes.Append(endAttribute);
 				
                 mNodePointerIPRanges.AppendChild(newXmlNode);
 			}
@@ -452,8 +451,7 @@ namespace DataStorage
                 if(System.IO.File.Exists(TFTPSettings.settfile))
                     System.IO.File.SetAttributes(TFTPSettings.settfile, FileArchiveAttr);
                 try {
-                    StreamWriter sr = new StreamWriter(TFTPSettings.settfile);
-                    sr.Close();
+                    new StreamWriter(TFTPSettings.settfile).Close();
                 }
                 catch{}
                 try

@@ -68,7 +68,7 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
             set
             {
                 mutexName = value;
-                _mtx = new Mutex(false, mutexName); ;
+                _mtx = new Mutex(false, mutexName);
             }
         }
 

@@ -202,8 +202,6 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
         public static void WriteFromService(string appName, string evnt)
         {
             if (!Settings.CollectionEnabled || !CheckMicroToolName(appName)) return;
-            DateTime d = DateTime.Now;
-            double val = d.ToOADate();
             string now = DateTime.Now.ToString("O");
 
             string toWrite = string.Format("{0}\t{1}\t{2}\t-loc:{3}\r\n", now, appName, evnt, CountryCode);
@@ -225,8 +223,6 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
         public static void Write(string appName, string evnt)
         {
             if (!Settings.CollectionEnabled || !CheckMicroToolName(appName)) return;
-            DateTime d = DateTime.Now;
-            double val = d.ToOADate();
             string now = DateTime.Now.ToString("O");
 
             string toWrite = string.Format("{0}\t{1}\t{2}\t-loc:{3}\r\n", now, appName, evnt, CountryCode);
@@ -236,8 +232,6 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
         public static void Write(string appName, string evnt, object value)
         {
             if (!Settings.CollectionEnabled || !CheckMicroToolName(appName)) return;
-            DateTime d = DateTime.Now;
-            double val = d.ToOADate();
             string now = DateTime.Now.ToString("O");
 
             string toWrite = string.Format("{0}\t{1}\t{2}\t{3}\t-loc:{4}\r\n", now, appName, evnt, Convert.ToString(value, CultureInfo.InvariantCulture), CountryCode);
@@ -345,7 +339,7 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
                 {
                     int bytesRemain = count_to_read;
                     int offset = 0;
-                    long endpoint = f.Seek(-1 * count_to_read, SeekOrigin.End);
+                    f.Seek(-1 * count_to_read, SeekOrigin.End);
 
                     while (bytesRemain > 0)
                     {

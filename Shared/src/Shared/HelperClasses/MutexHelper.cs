@@ -14,8 +14,8 @@ namespace ValteMex.Net.ApplicationImprovementProgram
 				var rules = control.GetAccessRules(true, true, typeof(SecurityIdentifier));
 				if (rules.Count > 0)
 				{
-					var x = (MutexAccessRule)rules[0];
-					if (x.MutexRights == MutexRights.FullControl)
+					var firstRule = (MutexAccessRule)rules[0];
+					if (firstRule.MutexRights == MutexRights.FullControl)
 					{
 						SetMutexRights(mtx);                        
 					}
