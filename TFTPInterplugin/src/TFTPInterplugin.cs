@@ -244,7 +244,7 @@ namespace TFTPServer
             {
                 Directory.CreateDirectory(rootDir);
             }
-            Task t = new TaskFactory().StartNew(ThreadProc, rootDir);
+            new TaskFactory().StartNew(ThreadProc, rootDir);
         }
 
         private static void ThreadProc(object args)
@@ -494,13 +494,13 @@ namespace TFTPServer
 		{
 		    try
 		    {
-                ServiceController[] TFTPserviceControllers = ServiceController.GetServices();
+                ServiceController[] serviceControllers = ServiceController.GetServices();
 
-		        for (int i = 0; i < TFTPserviceControllers.Length; i++)
+		        for (int i = 0; i < serviceControllers.Length; i++)
 		        {
-                    if (string.Compare(TFTPserviceControllers[i].ServiceName, serviceName, true) == 0)
+                    if (string.Compare(serviceControllers[i].ServiceName, serviceName, true) == 0)
                     {
-                        return TFTPserviceControllers[i];
+                        return serviceControllers[i];
                     }
 		        }
 		    }

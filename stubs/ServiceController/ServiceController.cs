@@ -1,6 +1,6 @@
 // Stand-in for the Windows Service Control Manager, for hosts without one (Mono on Linux, where
 // System.ServiceProcess.ServiceController throws NotImplementedException). It declares only the
-// members that TFTPServer.Instance (part 002) calls. A service is installed when the table file
+// members that TFTPServer.Instance calls. A service is installed when the table file
 // "services.table" beside the program lists it as "Service Name=program.exe" (one a line, the path
 // relative to the table's folder). Start() runs the program under Mono's service host mono-service,
 // whose lock file (in the temp folder, one per service) holds the process id; Stop() sends SIGTERM.

@@ -132,16 +132,16 @@ namespace ValteMex.BrowserLib
         {
             if (browser.Length > 0)
             {
-                Process ieProcess = Process.Start(new ProcessStartInfo() 
+                Process browserProcess = Process.Start(new ProcessStartInfo() 
                                                   { Arguments = url, FileName = browser });
                 try
                 {
-                    Win32Helper.ActivateWindow(ieProcess.MainWindowHandle);
+                    Win32Helper.ActivateWindow(browserProcess.MainWindowHandle);
                 }
                 catch
                 {
                 }
-                ieProcess?.Dispose();
+                browserProcess?.Dispose();
             }
             else
             {
