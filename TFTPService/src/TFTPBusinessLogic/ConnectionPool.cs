@@ -62,8 +62,7 @@ namespace TFTPServer.Service
 
         public bool CanStartService()
         {
-            List<System.Net.IPAddress> bindingAddresses = GetBindingAddresses();
-            return bindingAddresses.Count > 0;
+            return GetBindingAddresses().Count > 0;
         }
 
         public List<Transmission> ActiveTransmissions
@@ -430,17 +429,17 @@ namespace TFTPServer.Service
                     return;
                 }
 
-                int occupied = 0;
+                int freeCount = 0;
                 foreach (Connection connection in connections.ToArray())
                 {
                     if (connection.Utilize())
-                        occupied++;
+                        freeCount++;
                 }
 
-                if (occupied > 0)
+                if (freeCount > 0)
                 {
                     _log.InfoFormat("In connection pool there are {0} free connections and {1} occupied connection",
-                                        occupied, connections.Count - occupied);
+                                        freeCount, connections.Count - freeCount);
 
                     GC.Collect();
                     GC.WaitForPendingFinalizers();
@@ -481,10 +480,9 @@ namespace TFTPServer.Service
                 _log.DebugFormat("Connection:{0}, Is disposed: {1}, PeerEndPoint: {2}", conn, conn.IsDisposed, peerEndPoint);
             }
 
-            const int knownMaxSimultaneousSockets = 1024;
             if (acquired == null)
             {
-                if (inProcessing >= knownMaxSimultaneousSockets)
+                if (inProcessing >= TFTPSettings.MAX_SIMULTANEOUS_CONNECTIONS)
                 {
                     _log.WarnFormat("Too many simultaneous connections({0}).", inProcessing);
                     throw new TFTPException(TFTPServerStrings.TFTPServerService_ConnectionPool_TooManyConnections);

@@ -23,7 +23,7 @@ namespace TFTPServer.Service
         private readonly IPEndPoint peerEndPoint;
 
         private static readonly Log _log = new Log();
-        private static Regex fileNameChecker = new Regex(@"^[^/"":*?<>|]+$");
+        private static Regex fileNameChecker = new Regex(fileNameRegExPattern);
 
         private const string fileNameRegExPattern = @"^[^/"":*?<>|]+$";
 
@@ -208,14 +208,14 @@ namespace TFTPServer.Service
         private bool HasJunctionInPath(string path)
         {
             string[] directories = Path.GetDirectoryName(path.Replace('\\', Path.DirectorySeparatorChar)).Split(new char[] {Path.DirectorySeparatorChar});
-            string tmpFileName = TFTPServer.Current.RootDir;
+            string directoryPath = TFTPServer.Current.RootDir;
             foreach (string directory in directories)
             {
-                tmpFileName = Path.Combine(tmpFileName, directory);
-                DirectoryInfo dirInfo = new DirectoryInfo(tmpFileName);
+                directoryPath = Path.Combine(directoryPath, directory);
+                DirectoryInfo dirInfo = new DirectoryInfo(directoryPath);
                 if (dirInfo.Exists && (dirInfo.Attributes.HasFlag(FileAttributes.ReparsePoint)))
                 {
-                    _log.WarnFormat("Junction or symbolic link has been detected:{0}", tmpFileName);
+                    _log.WarnFormat("Junction or symbolic link has been detected:{0}", directoryPath);
                     return true;
                 }
             }

@@ -23,7 +23,7 @@ namespace TFTPServer.Service
         private static TFTPServer __Instance;
         private static readonly Log __log = new Log();
         private static readonly string _ver = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-        private readonly IDictionary _tchChannelProperties;
+        private readonly IDictionary _tcpChannelProperties;
         private readonly TcpServerChannel _tcpChannel;
         private EventLog _eventLog;
 
@@ -68,10 +68,10 @@ namespace TFTPServer.Service
                 TranslationManager.TranslationHelper.ApplyLocalization(this.SelectedLanguage);
                 __log.Info(String.Format("Localization applied: {0}", this.SelectedLanguage));
 
-                this._tchChannelProperties = new Hashtable();
-                this._tchChannelProperties["port"] = Constants.CommPort;
-                this._tchChannelProperties["bindTo"] = "127.0.0.1";
-                this._tcpChannel = new TcpServerChannel(this._tchChannelProperties, null);
+                this._tcpChannelProperties = new Hashtable();
+                this._tcpChannelProperties["port"] = Constants.CommPort;
+                this._tcpChannelProperties["bindTo"] = "127.0.0.1";
+                this._tcpChannel = new TcpServerChannel(this._tcpChannelProperties, null);
             }
             catch (Exception e)
             {
@@ -261,13 +261,13 @@ namespace TFTPServer.Service
                 }
                 else
                 {
-                    LogInfo[] arr = null;
-                    if (recentOnly) { arr = this._LogContainer.ToArray(); }
-                    else { arr = this._LogContainerCache.ToArray(); }
+                    LogInfo[] items = null;
+                    if (recentOnly) { items = this._LogContainer.ToArray(); }
+                    else { items = this._LogContainerCache.ToArray(); }
 
                     if (recentOnly) { this._LogContainer.Clear(); }
 
-                    return arr;
+                    return items;
                 }
             }
         }

@@ -30,10 +30,10 @@ namespace TFTPServer.Service
                     try
                     {
                         // first to avoid this problem: we already in processing of WRQ request and we receive the same again
-                        var ar = GetActiveTransmissions();
+                        var activeTransmissions = GetActiveTransmissions();
                         string ip = PeerEndPoint.Address.ToString();
 
-                        foreach (Transmission t in ar)
+                        foreach (Transmission t in activeTransmissions)
                         {
                             if (!t.IsDisposed && t.PeerEndPoint != null &&
                                 t.PeerEndPoint.Address.ToString().Equals(ip, StringComparison.InvariantCultureIgnoreCase))

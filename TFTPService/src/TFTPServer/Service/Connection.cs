@@ -24,7 +24,7 @@ namespace TFTPServer.Service
         private IPEndPoint localEndPoint;
         private Socket socket;
         private IPAddress localAddress;
-        private byte[] packetBuffer = new byte[65536];
+        private byte[] packetBuffer = new byte[TFTPSettings.MAX_TFTP_PACKET_SIZE];
 
         #endregion //private members
 
@@ -70,7 +70,7 @@ namespace TFTPServer.Service
             }
             pool = parentConnectionPool;
             this.isMainPortReceiver = isMainPortReceiver;
-            this.desiredPortNumber = isMainPortReceiver ? 69 : 0;
+            this.desiredPortNumber = isMainPortReceiver ? TFTPSettings.MAIN_PORT_NUMBER : 0;
             this.localAddress = isMainPortReceiver ? addr : CreateAnyIPAddress(addressFamily);
             this.socket = CreateSocket();
         }
@@ -81,8 +81,8 @@ namespace TFTPServer.Service
             byte[] optionOutValue = null;
             socket = new Socket(localAddress.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
             if (Environment.OSVersion.Platform == PlatformID.Win32NT) socket.IOControl(-1744830452, optionValue, optionOutValue);
-            socket.ReceiveBufferSize = 65536;
-            socket.SendBufferSize = 65536;
+            socket.ReceiveBufferSize = TFTPSettings.UDP_RECEIVE_SEND_BUFFER_SIZE;
+            socket.SendBufferSize = TFTPSettings.UDP_RECEIVE_SEND_BUFFER_SIZE;
             socket.ReceiveTimeout = -1;             //block on socket.ReceiveFrom()
 
             socket.Bind(new IPEndPoint(localAddress, desiredPortNumber));
@@ -176,7 +176,7 @@ namespace TFTPServer.Service
                 if (receivedPacket.OpCode == Packet.OpCodes.READ_REQUEST ||
                     receivedPacket.OpCode == Packet.OpCodes.WRITE_REQUEST)
                 {
-                    ThreadPool.QueueUserWorkItem(obj =>
+                    ThreadPool.QueueUserWorkItem(state =>
                         {
                             TranslationManager.TranslationHelper.ApplyLocalization(TranslationManager.TranslationHelper.LastAppliedThreadLocalization);
                             pool.ProcessPacket((RequestPacket)receivedPacket, this);

@@ -18,7 +18,7 @@ namespace TFTPServer.Service
 
         public IncomingPacket(int length, IPEndPoint sender, byte[] data)
         {
-            if (length < 4)
+            if (length < TFTPSettings.MIN_TFTP_PACKET_SIZE)
                 throw new IncorrectTftpPacketException(TFTPServerStrings.TFTPServerService_IncomingPacket_ZeroPacketFormatString,
                     length);
             this.length = length;

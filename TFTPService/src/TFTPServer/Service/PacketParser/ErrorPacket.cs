@@ -97,9 +97,9 @@ namespace TFTPServer.Service.PacketParser
             }
         }
 
-        public static OutgoingPacket CreateOutgoingPacket(TFTPErrors operation, string errorMessageFormat, params object[] args)
+        public static OutgoingPacket CreateOutgoingPacket(TFTPErrors errorCode, string errorMessageFormat, params object[] args)
         {
-            return CreateOutgoingPacket(operation, string.Format(errorMessageFormat, args));
+            return CreateOutgoingPacket(errorCode, string.Format(errorMessageFormat, args));
         }
 
     }
