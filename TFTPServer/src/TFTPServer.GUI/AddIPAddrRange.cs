@@ -40,11 +40,8 @@ namespace TFTPServer.GUI
 
         private void btnAddRange_Click(object sender, EventArgs e)
         {
-            string strIPAddrRangeFrom = string.Empty;
-            string strIPAddrRangeTo = string.Empty;
-
-            strIPAddrRangeFrom = rbIPv4Range.Checked ? ipStart.ToString() : txtIPv6From.Text;
-            strIPAddrRangeTo = rbIPv4Range.Checked ? ipEnd.ToString() : txtIPv6To.Text;
+            string strIPAddrRangeFrom = rbIPv4Range.Checked ? ipStart.ToString() : txtIPv6From.Text;
+            string strIPAddrRangeTo = rbIPv4Range.Checked ? ipEnd.ToString() : txtIPv6To.Text;
 
             try
             {

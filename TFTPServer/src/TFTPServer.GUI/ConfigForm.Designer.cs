@@ -654,7 +654,7 @@ namespace TFTPServer.GUI
             this.optBindAny.TabStop = true;
             this.optBindAny.Text = "Bind to all addresses on machine";
             this.optBindAny.UseVisualStyleBackColor = true;
-            this.optBindAny.CheckedChanged += new System.EventHandler(this.optBindAll_CheckedChanged);
+            this.optBindAny.CheckedChanged += new System.EventHandler(this.optBindAny_CheckedChanged);
             // 
             // grpCustomBinding
             // 

@@ -491,9 +491,9 @@ namespace TFTPServer.GUI
                     return true;
                 }
 
-                // check ipV6
-                string ret = IPHelper.GetSubnetFromString(s);
-                if (!string.IsNullOrEmpty(ret))
+                // an IPv4 or IPv6 address or subnet
+                string subnet = IPHelper.GetSubnetFromString(s);
+                if (!string.IsNullOrEmpty(subnet))
                 {
                     return true;
                 }
@@ -530,10 +530,10 @@ namespace TFTPServer.GUI
                     bindAny = true;
                     continue;
                 }
-                string ret = IPHelper.GetSubnetFromString(s);
-                if (!string.IsNullOrEmpty(ret))
+                string subnet = IPHelper.GetSubnetFromString(s);
+                if (!string.IsNullOrEmpty(subnet))
                 {
-                    lstServerBindings.Items.Add(ret);
+                    lstServerBindings.Items.Add(subnet);
                 }
             }
 
@@ -558,10 +558,10 @@ namespace TFTPServer.GUI
                 return TFTPServerStrings.TFTPServerGUI_MainForm_StatusBar_Any;
             }
             string mode = string.Empty;
-            string[] splitedOnSemicolon = input.Split(new char[] { ':' });
-            if (splitedOnSemicolon.Length > 1)
+            string[] splitOnColon = input.Split(new char[] { ':' });
+            if (splitOnColon.Length > 1)
             {
-                mode = splitedOnSemicolon[splitedOnSemicolon.Length - 1].Trim();
+                mode = splitOnColon[splitOnColon.Length - 1].Trim();
             }
             if (!IPHelper.IsBindingOption(mode))
             {
@@ -586,26 +586,26 @@ namespace TFTPServer.GUI
                 string[] subnetToken = str.Trim().Split(new char[] { '/' });
                 if (subnetToken.Length == 2)
                 {
-                    IPAddress tmp;
+                    IPAddress subnetAddress;
                     int maskBitsNum = 32;
-                    if (IPAddress.TryParse(subnetToken[0], out tmp))
+                    if (IPAddress.TryParse(subnetToken[0], out subnetAddress))
                     {
-                        if (tmp.AddressFamily == AddressFamily.InterNetworkV6)
+                        if (subnetAddress.AddressFamily == AddressFamily.InterNetworkV6)
                         {
                             maskBitsNum = 128;
                         }
                     }
 
-                    int ret;
-                    if (int.TryParse(subnetToken[1], out ret))
+                    int cidrMask;
+                    if (int.TryParse(subnetToken[1], out cidrMask))
                     {
-                        if (ret >= 0 && ret <= maskBitsNum)
+                        if (cidrMask >= 0 && cidrMask <= maskBitsNum)
                         {
-                            if (IPAddress.TryParse(subnetToken[0].Trim(), out tmp))
+                            if (IPAddress.TryParse(subnetToken[0].Trim(), out subnetAddress))
                             {
                                 foreach (IPAddress currIP in localList)
                                 {
-                                    if (IPHelper.BelongsToSubnet(currIP, tmp, ret))
+                                    if (IPHelper.BelongsToSubnet(currIP, subnetAddress, cidrMask))
                                     {
                                         res += currIP.ToString() + ", ";
                                     }
@@ -619,12 +619,12 @@ namespace TFTPServer.GUI
                 {
                     return TFTPServerStrings.TFTPServerGUI_MainForm_StatusBar_Any;
                 }
-                IPAddress tmpIp;
-                if (IPAddress.TryParse(str.Trim(), out tmpIp))
+                IPAddress address;
+                if (IPAddress.TryParse(str.Trim(), out address))
                 {
-                    if (localList.Contains(tmpIp))
+                    if (localList.Contains(address))
                     {
-                        res += tmpIp.ToString() + ", ";
+                        res += address.ToString() + ", ";
                     }
                 }
             }
@@ -663,7 +663,7 @@ namespace TFTPServer.GUI
         }
 
         #region EventHandlers
-        private void optBindAll_CheckedChanged(object sender, EventArgs e)
+        private void optBindAny_CheckedChanged(object sender, EventArgs e)
         {
             lstServerBindings.SelectedItem = null;
             SetEnableState(!optBindAny.Checked,grpCustomBinding);
@@ -838,7 +838,7 @@ namespace TFTPServer.GUI
 
         protected override bool ProcessDialogKey(Keys keyData)
         {
-            if ((keyData == Keys.Return) && (txtServerBinding.Focused == true))
+            if ((keyData == Keys.Return) && (txtServerBinding.Focused))
             {
                 btnAddSubnet_Click(this, EventArgs.Empty);
                 return true;
@@ -852,14 +852,14 @@ namespace TFTPServer.GUI
             {
                 return;
             }
-            int new_index = lstServerBindings.SelectedIndex;
-            object obj = lstServerBindings.SelectedItem;
-            if ((new_index != -1) && (new_index - 1 >= 0))
+            int selectedIndex = lstServerBindings.SelectedIndex;
+            object selectedItem = lstServerBindings.SelectedItem;
+            if ((selectedIndex != -1) && (selectedIndex - 1 >= 0))
             {
-                lstServerBindings.Items.RemoveAt(new_index);
-                lstServerBindings.Items.Insert(new_index - 1, obj);
+                lstServerBindings.Items.RemoveAt(selectedIndex);
+                lstServerBindings.Items.Insert(selectedIndex - 1, selectedItem);
                 // set selected item
-                lstServerBindings.SelectedItem = obj;
+                lstServerBindings.SelectedItem = selectedItem;
             }
             SetBindingString();
             SetArrowButtonState();
@@ -871,14 +871,14 @@ namespace TFTPServer.GUI
             {
                 return;
             }
-            int new_index = lstServerBindings.SelectedIndex;
-            object obj = lstServerBindings.SelectedItem;
-            if ((new_index != -1) && (new_index + 1 < lstServerBindings.Items.Count))
+            int selectedIndex = lstServerBindings.SelectedIndex;
+            object selectedItem = lstServerBindings.SelectedItem;
+            if ((selectedIndex != -1) && (selectedIndex + 1 < lstServerBindings.Items.Count))
             {
-                lstServerBindings.Items.RemoveAt(new_index);
-                lstServerBindings.Items.Insert(new_index + 1, obj);
+                lstServerBindings.Items.RemoveAt(selectedIndex);
+                lstServerBindings.Items.Insert(selectedIndex + 1, selectedItem);
                 // set selected item
-                lstServerBindings.SelectedItem = obj;
+                lstServerBindings.SelectedItem = selectedItem;
             }
             SetBindingString();
             SetArrowButtonState();
@@ -888,8 +888,7 @@ namespace TFTPServer.GUI
         {
             if (lstAvailableAddresses.SelectedItem != null)
             {
-                string str = lstAvailableAddresses.SelectedItem.ToString();
-                AddSubnet(str);
+                AddSubnet(lstAvailableAddresses.SelectedItem.ToString());
             }
         }
 
@@ -925,7 +924,7 @@ namespace TFTPServer.GUI
         {
             bool moveUpState = false;
             bool moveDownState = false;
-            if ((optBindCustom.Checked == true) && (lstServerBindings.Items.Count > 1)
+            if ((optBindCustom.Checked) && (lstServerBindings.Items.Count > 1)
                 && (lstServerBindings.SelectedItem != null) && (lstServerBindings.SelectedIndex > -1))
             {
                 if (lstServerBindings.SelectedIndex > 0)
@@ -941,13 +940,13 @@ namespace TFTPServer.GUI
             btnMoveUp.Enabled = moveUpState;
 
             // set image for move down button
-            if (moveDownState == true)
+            if (moveDownState)
                 btnMoveDown.ImageIndex = 7;
             else
                 btnMoveDown.ImageIndex = 6;
 
             // set image for move up button
-            if (moveUpState == true)
+            if (moveUpState)
                 btnMoveUp.ImageIndex = 5;
             else
                 btnMoveUp.ImageIndex = 4;
@@ -1013,12 +1012,12 @@ namespace TFTPServer.GUI
 
         #endregion Localization
 
-        private void SelectLanguage(TranslationManager.LanguageInfo li)
+        private void SelectLanguage(TranslationManager.LanguageInfo language)
         {
-            string sl = TranslationHelper.SelectedLocalizationInfo.Code;
-            if (li != null && sl != li.Code)
+            string currentCode = TranslationHelper.SelectedLocalizationInfo.Code;
+            if (language != null && currentCode != language.Code)
             {
-                TranslationHelper.SetSelectedLanguage(li.Code);
+                TranslationHelper.SetSelectedLanguage(language.Code);
                 TranslationHelper.ApplyLocalization();
                 MessageBox.Show(this, TFTPServerStrings.TFTPServerGUI_ConfigForm_LanguageTab_RestartNotice,
                     TFTPServerStrings.TFTPServerGUI_ConfigForm_LanguageTab_RestartNotice_Title, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

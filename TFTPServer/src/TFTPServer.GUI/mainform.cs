@@ -19,7 +19,7 @@ namespace TFTPServer.GUI
 	{
 		#region Variables
 
-        private readonly List<string> cash = new List<string>();
+        private readonly List<string> logLines = new List<string>();
         private TFTPSettings mSettings;
         private string mPictureName = String.Empty;
         private readonly ManualResetEvent _quitEvent = new ManualResetEvent(false);
@@ -28,7 +28,7 @@ namespace TFTPServer.GUI
 		private const int mModeAuto = 2;
 		private const int mModeManual = 3;
 		private int mCountLogMsg;
-		private volatile bool mChangeState;
+		private volatile bool mServiceWasStarted;
 
 
 		private static readonly IntPtr SC_MINIMIZE = new IntPtr(0xF020);
@@ -132,7 +132,7 @@ namespace TFTPServer.GUI
 					}
 					break;
 				case Keys.F:
-					if (e.Control && e.Control && stopTFTPServerToolStripMenuItem.Enabled)
+					if (e.Control && stopTFTPServerToolStripMenuItem.Enabled)
 					{
 						stopTFTPServerToolStripMenuItem.PerformClick();
 					}
@@ -218,11 +218,11 @@ namespace TFTPServer.GUI
                     if (Instance.Started)
                     {
 
-                        if (mChangeState == false)
+                        if (!mServiceWasStarted)
                         {
                             this.Invoke(new AddLogItemHandler(AddLogItem),
                                 TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_MainForm_ServiceStarted);
-                            mChangeState = true;
+                            mServiceWasStarted = true;
                         }
 
                         this.Invoke(new VoidMethodDelegate(delegate()
@@ -239,11 +239,11 @@ namespace TFTPServer.GUI
                     }
                     else
                     {
-                        if (mChangeState == true)
+                        if (mServiceWasStarted)
                         {
                             this.Invoke(new AddLogItemHandler(AddLogItem),
                                 TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_MainForm_ServiceStoped);
-                            mChangeState = false;
+                            mServiceWasStarted = false;
                         }
                         this.Invoke(new VoidMethodDelegate(delegate()
                     	{
@@ -274,26 +274,26 @@ namespace TFTPServer.GUI
 
 	    void AddLogItemWithoutUpdate(string msg)
 	    {
-	        if (cash.Count > MAX_ITEMS_IN_LIST)
+	        if (logLines.Count > MAX_ITEMS_IN_LIST)
 	        {
-	            cash.RemoveAt(cash.Count - 1);
+	            logLines.RemoveAt(logLines.Count - 1);
 	            if (mCountLogMsg > 0)
-	                cash.RemoveAt(cash.Count - 1);
-	            cash.Add(string.Format(TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_MainForm_NotShownMessagesFormatString, ++mCountLogMsg));
+	                logLines.RemoveAt(logLines.Count - 1);
+	            logLines.Add(string.Format(TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_MainForm_NotShownMessagesFormatString, ++mCountLogMsg));
 	        }
 
-	        cash.Insert(0, msg);
+	        logLines.Insert(0, msg);
 	    }
 
 	    void CommitChangesToListBox()
 	    {
             lstLogMsg.Items.Clear();
-	        lstLogMsg.Items.AddRange(cash.ToArray());
+	        lstLogMsg.Items.AddRange(logLines.ToArray());
 	    }
 
         private void ClearListBox()
         {
-            cash.Clear();
+            logLines.Clear();
             lstLogMsg.Items.Clear();
         }
 
@@ -326,11 +326,11 @@ namespace TFTPServer.GUI
 			{
 			    System.Threading.ThreadPool.QueueUserWorkItem(delegate(object x)
 			    	{
-						bool ret = false;
+						bool restarted = false;
                         try
                         {
-                            ret = Instance.Stop();
-                            ret &= Instance.Start();
+                            restarted = Instance.Stop();
+                            restarted &= Instance.Start();
                         }
                         catch (Exception ex)
                         {
@@ -343,7 +343,7 @@ namespace TFTPServer.GUI
                         }
 						finally
 						{
-							if (!ret)
+							if (!restarted)
 							{
                                 MessageBox.Show(TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_MainForm_Msg_CannotRestartService,
                                     TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_ConfigForm_Msg_Error, MessageBoxButtons.OK,
@@ -426,7 +426,7 @@ namespace TFTPServer.GUI
             finally
             {
                 this.UseWaitCursor = false;
-                if (IsConnected == false && processName == null) // the busy port has had its own warning
+                if (!IsConnected && processName == null) // the busy port has had its own warning
                 {
                     MessageBox.Show(TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_MainForm_Msg_CannotStartService,
                         TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_ConfigForm_Msg_Error, MessageBoxButtons.OK,
@@ -456,7 +456,7 @@ namespace TFTPServer.GUI
             }
             finally
             {
-                if (IsConnected == true)
+                if (IsConnected)
                 {
                     MessageBox.Show(TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_MainForm_Msg_CannotStopService,
                         TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_ConfigForm_Msg_Error, 
@@ -500,7 +500,7 @@ namespace TFTPServer.GUI
 			set
 			{
 				startTFTPServerToolStripMenuItem.Enabled = !value;
-				stopTFTPServerToolStripMenuItem.Enabled = value;;
+				stopTFTPServerToolStripMenuItem.Enabled = value;
 				statusBarService.Text = value ? Constants.TFTP_STATUS_ON : Constants.TFTP_STATUS_OFF;
 			}
 		}
@@ -770,8 +770,7 @@ namespace TFTPServer.GUI
             AboutBox aboutBox =
                 new AboutBox {ToolName = TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_AboutBoxToolNameFree};
 
-		    Assembly MyAssembly = Assembly.GetExecutingAssembly();
-		    aboutBox.Version = string.Format(TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_AboutForm_VersionFormatString, MyAssembly.GetName().Version.ToString());
+		    aboutBox.Version = string.Format(TFTPServerStringResources.TFTPServerStrings.TFTPServerGUI_AboutForm_VersionFormatString, Assembly.GetExecutingAssembly().GetName().Version.ToString());
 
 		    aboutBox.ShowDialog();
 		}
