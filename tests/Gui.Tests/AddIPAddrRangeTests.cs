@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Gui.Tests
 {
-    /// <summary>Job 16: the Add IP range dialog.</summary>
+    /// <summary>The Add IP range dialog.</summary>
     public class AddIPAddrRangeTests : GuiTest
     {
         readonly TFTPSettings _settings = new TFTPSettings();

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Gui.Tests
 {
-    /// <summary>Job 15: the Configure dialog.</summary>
+    /// <summary>The Configure dialog.</summary>
     public class ConfigFormTests : GuiTest
     {
         readonly Form _parent = new Form();

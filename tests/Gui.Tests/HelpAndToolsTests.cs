@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Gui.Tests
 {
-    /// <summary>Job 17: help page, Tools menu and About box; a recording script stands for the default browser.</summary>
+    /// <summary>Help page, Tools menu and About box; a recording script stands for the default browser.</summary>
     public class HelpAndToolsTests : GuiTest
     {
         const string BrowserKey = @"HTTP\shell\open\command";

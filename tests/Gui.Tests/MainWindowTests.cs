@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Gui.Tests
 {
-    /// <summary>Job 14: the main window.</summary>
+    /// <summary>The main window.</summary>
     public class MainWindowTests : GuiTest
     {
         TFTPServerForm _form;

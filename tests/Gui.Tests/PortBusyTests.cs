@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Gui.Tests
 {
-    /// <summary>Job 18: the port-busy check before the service is started.</summary>
+    /// <summary>The port-busy check before the service is started.</summary>
     public class PortBusyTests : GuiTest
     {
         static readonly string Me = Process.GetCurrentProcess().ProcessName;

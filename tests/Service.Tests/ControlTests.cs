@@ -9,7 +9,7 @@ using static Service.Tests.Tftp;
 
 namespace Service.Tests
 {
-    /// <summary>Jobs 3 (refusals) and 7 (remote control through the Instance API), then the rules under them.</summary>
+    /// <summary>Refusals and remote control through the Instance API, then the rules under them.</summary>
     [Collection("service")]
     public class ControlTests : IDisposable
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace Service.Tests
 {
     /// <summary>
-    /// Job 8 through the first commit's client: Instance starts the service (through the Service Control Manager
+    /// Service start and stop through the client: Instance starts the service (through the Service Control Manager
     /// stand-in in stubs/ServiceController, which runs TFTPService.exe under mono-service), sees its transfers and stops it.
     /// </summary>
     public class InstanceServiceControlTests

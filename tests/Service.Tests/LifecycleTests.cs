@@ -10,7 +10,7 @@ using static Service.Tests.Tftp;
 
 namespace Service.Tests
 {
-    /// <summary>Jobs 4 (DoS protection), 6 (bindings) and 8 (service and console mode); each test runs its own service.</summary>
+    /// <summary>DoS protection, bindings, and service and console mode; each test runs its own service.</summary>
     [Collection("lifecycle")]
     public class LifecycleTests : IDisposable
     {

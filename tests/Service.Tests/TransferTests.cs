@@ -8,7 +8,7 @@ using static Service.Tests.Tftp;
 
 namespace Service.Tests
 {
-    /// <summary>Jobs 1, 2 and 5 through UDP 69 of a running service, then the transfer rules under them.</summary>
+    /// <summary>GET, PUT and retransmission through UDP 69 of a running service, then the transfer rules under them.</summary>
     [Collection("service")]
     public class TransferTests : IDisposable
     {
