@@ -18,7 +18,7 @@ namespace TFTPServer.GUI
     public partial class ConfigForm : Form
     {
 
-        private const string uncPathregualarExpressionPattern = @"^[\\]{2}([^\\]+)+(.)+$";
+        private const string uncPathRegularExpressionPattern = @"^[\\]{2}([^\\]+)+(.)+$";
 
         private TFTPSettings mSettings;
 
@@ -203,7 +203,7 @@ namespace TFTPServer.GUI
                 }
                 if (!mCurrentRootFolder.Equals(textBoxRootDir.Text, StringComparison.InvariantCulture))
                 {
-                    Regex regex = new Regex(uncPathregualarExpressionPattern);
+                    Regex regex = new Regex(uncPathRegularExpressionPattern);
                     if (regex.IsMatch(textBoxRootDir.Text))
                     {
                         MessageBox.Show(TFTPServerStrings.TFTPServerGUI_ConfigForm_Msg_NoRWAccess, TFTPServerStrings.TFTPServerGUI_ConfigForm_Msg_Information, MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -29,29 +29,29 @@ namespace TFTPServer.Service
         private static readonly Log _log = new Log();
 
         private System.Timers.Timer         timerConnectionCleaner;
-        private System.Timers.Timer timerDoSAttekcerCleaner;
+        private System.Timers.Timer timerDoSAttackerCleaner;
         private System.Timers.Timer badRequestLimitCleaner;
 
         private List<Transmission> activeTransmissions;
         
-        private Dictionary<string, DateTime> DoSAttacersList = new Dictionary<string, DateTime>();
-        private Dictionary<string, int> BadRequestDoSAttacersList = new Dictionary<string, int>();
+        private Dictionary<string, DateTime> DoSAttackersList = new Dictionary<string, DateTime>();
+        private Dictionary<string, int> BadRequestDoSAttackersList = new Dictionary<string, int>();
 
         #endregion
 
-        #region tfpt dos protection const
+        #region tftp dos protection const
 
         // We dont need to check CleanUpConnections so frequently. 1 second interval is more then enaught.
         private const int ConnectionCleanerTimeout = 1000;
 
         // If we have 100 wrong requests from host within 60 secconds 
         // we gona set host as a potencial DoS attacker
-        private const int BadDoSAttekcerTimeout = (60) * 1000;
+        private const int BadDoSAttackerTimeout = (60) * 1000;
         private const int BadRequestLimit = 100;
 
         // If host is set as a DoS attacker we gona exclude him from white list 
         // on next 300 secconds
-        private const int DoSAttekcerTimeout = (60 * 5) * 1000;
+        private const int DoSAttackerTimeout = (60 * 5) * 1000;
 
         private const int AmountOfPeerConnectionsAllowed = 100;
 
@@ -122,12 +122,12 @@ namespace TFTPServer.Service
             timerConnectionCleaner.Elapsed += new ElapsedEventHandler(UtilizeTimerTick);
             timerConnectionCleaner.Start();
 
-            badRequestLimitCleaner = new System.Timers.Timer(BadDoSAttekcerTimeout);
+            badRequestLimitCleaner = new System.Timers.Timer(BadDoSAttackerTimeout);
             badRequestLimitCleaner.Elapsed += new ElapsedEventHandler(BadRequestAttackerCleaner);
             badRequestLimitCleaner.Start();
 
-            timerDoSAttekcerCleaner = new System.Timers.Timer(DoSAttekcerTimeout);
-            timerDoSAttekcerCleaner.Elapsed += new ElapsedEventHandler(DoSAttekcerCleanerTick);
+            timerDoSAttackerCleaner = new System.Timers.Timer(DoSAttackerTimeout);
+            timerDoSAttackerCleaner.Elapsed += new ElapsedEventHandler(DoSAttackerCleanerTick);
 
             _log.Info("Service started.");
         }
@@ -235,43 +235,43 @@ namespace TFTPServer.Service
             TranslationHelper.ApplyLocalization(TranslationHelper.LastAppliedThreadLocalization);
 
             badRequestLimitCleaner.Stop();
-            if (BadRequestDoSAttacersList.Count == 0)
+            if (BadRequestDoSAttackersList.Count == 0)
             {
                 return;
             }
 
-            BadRequestDoSAttacersList.Clear();
+            BadRequestDoSAttackersList.Clear();
         }
 
          [MethodImpl( MethodImplOptions.Synchronized )]
-        private void DoSAttekcerCleanerTick(object sender, ElapsedEventArgs e)
+        private void DoSAttackerCleanerTick(object sender, ElapsedEventArgs e)
         {
             TranslationHelper.ApplyLocalization(TranslationHelper.LastAppliedThreadLocalization);
 
-            timerDoSAttekcerCleaner.Stop();
-            if (DoSAttacersList.Count == 0)
+            timerDoSAttackerCleaner.Stop();
+            if (DoSAttackersList.Count == 0)
             {
                 return;
             }
 
             Dictionary<string, DateTime> dosAttackers
-                = new Dictionary<string,DateTime>(DoSAttacersList);
+                = new Dictionary<string,DateTime>(DoSAttackersList);
             foreach (KeyValuePair<string, DateTime> dosAttacker in dosAttackers)
             {
                 double elapsedTimeFromStart = (DateTime.Now - dosAttacker.Value).TotalMilliseconds;
-                if (elapsedTimeFromStart > DoSAttekcerTimeout)
+                if (elapsedTimeFromStart > DoSAttackerTimeout)
                 {
                     _log.DebugFormat("Removing host {0} from DoS attackers list.", dosAttacker.Key);
-                    DoSAttacersList.Remove(dosAttacker.Key);
+                    DoSAttackersList.Remove(dosAttacker.Key);
                 }
             }
 
-            if (DoSAttacersList.Count == 0)
+            if (DoSAttackersList.Count == 0)
             {
                 return;
             }
 
-            timerDoSAttekcerCleaner.Start();
+            timerDoSAttackerCleaner.Start();
         }
 
         private bool IsClientPermittedToConnect(RequestPacket packet)
@@ -303,35 +303,35 @@ namespace TFTPServer.Service
         private void AddToBadRequest(RequestPacket packet)
         {
             string ip = packet.Sender.Address.ToString();
-            if (BadRequestDoSAttacersList.ContainsKey(ip))
+            if (BadRequestDoSAttackersList.ContainsKey(ip))
             {
-                int badRequets = BadRequestDoSAttacersList[ip] + 1;
-                if (badRequets >= BadRequestLimit)
+                int badRequests = BadRequestDoSAttackersList[ip] + 1;
+                if (badRequests >= BadRequestLimit)
                 {
-                    DoSAttacersList.Add(ip, DateTime.Now);
+                    DoSAttackersList.Add(ip, DateTime.Now);
                     TFTPServer.Current.WriteError(
                         packet,  TFTPServerStrings.TFTPServerService_ConnectionPool_TransmissionRejected + TFTPServerStrings.TFTPServerService_ConnectionPool_HostAsDoSAtacker );
                     _log.Info(DateTime.Now.ToShortTimeString() + " ####Blocked: " + ip);
-                    if (!timerDoSAttekcerCleaner.Enabled)
+                    if (!timerDoSAttackerCleaner.Enabled)
                     {
-                        timerDoSAttekcerCleaner.Start();
+                        timerDoSAttackerCleaner.Start();
                     }
                     return;
                 }
-                BadRequestDoSAttacersList[ip] = badRequets;
+                BadRequestDoSAttackersList[ip] = badRequests;
                 return;
             }
-            BadRequestDoSAttacersList.Add(ip, 1);
+            BadRequestDoSAttackersList.Add(ip, 1);
             if (!badRequestLimitCleaner.Enabled)
             {
                 badRequestLimitCleaner.Start();
             }
         }
 
-        private bool IsClienADosAttacker(RequestPacket packet)
+        private bool IsClientADosAttacker(RequestPacket packet)
         {
             _log.DebugFormat("Checking whether the host {0} is a DoS attacker.", packet.Sender.Address);
-            if (DoSAttacersList.ContainsKey(packet.Sender.Address.ToString()))
+            if (DoSAttackersList.ContainsKey(packet.Sender.Address.ToString()))
             {
                 _log.DebugFormat("Host {0} is a attacker. It has been found in DoS attackers list.", packet.Sender.Address);
                 return true;
@@ -349,12 +349,12 @@ namespace TFTPServer.Service
 
             if (activeConnectionFromSameHost > AmountOfPeerConnectionsAllowed)
             {
-                DoSAttacersList.Add(packet.Sender.Address.ToString(), DateTime.Now);
+                DoSAttackersList.Add(packet.Sender.Address.ToString(), DateTime.Now);
                 TFTPServer.Current.WriteError(
                     packet, TFTPServerStrings.TFTPServerService_ConnectionPool_TransmissionRejected + TFTPServerStrings.TFTPServerService_ConnectionPool_HostAsDoSAtacker );
-                if (!timerDoSAttekcerCleaner.Enabled)
+                if (!timerDoSAttackerCleaner.Enabled)
                 {
-                    timerDoSAttekcerCleaner.Start();
+                    timerDoSAttackerCleaner.Start();
                 }
 
                 _log.DebugFormat("Host {0} is a attacker.", packet.Sender.Address);
@@ -567,11 +567,11 @@ namespace TFTPServer.Service
                 timerConnectionCleaner.Dispose();
                 timerConnectionCleaner = null;
             }
-            if (timerDoSAttekcerCleaner != null)
+            if (timerDoSAttackerCleaner != null)
             {
-                timerDoSAttekcerCleaner.Stop();
-                timerDoSAttekcerCleaner.Dispose();
-                timerDoSAttekcerCleaner = null;
+                timerDoSAttackerCleaner.Stop();
+                timerDoSAttackerCleaner.Dispose();
+                timerDoSAttackerCleaner = null;
             }
             if (badRequestLimitCleaner != null)
             {
@@ -611,7 +611,7 @@ namespace TFTPServer.Service
             {
                 if (connections == null) return; // disposed
                 _log.DebugFormat("Processing {0}", packet);
-                if (IsClienADosAttacker(packet))
+                if (IsClientADosAttacker(packet))
                 {
                     _log.InfoFormat( "Declined request from {0}. Remote host considered as DoS Attacker", packet.Sender  );
                     return;

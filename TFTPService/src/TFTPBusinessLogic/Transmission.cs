@@ -50,7 +50,7 @@ namespace TFTPServer.Service
 
         #endregion
 
-        #region Abstract methods ( protcted )
+        #region Abstract methods ( protected )
 
         public abstract void Begin(RequestPacket firstPacket);
 
