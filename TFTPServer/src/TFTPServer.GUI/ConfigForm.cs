@@ -458,19 +458,21 @@ namespace TFTPServer.GUI
 
         private Color _activeListBackColor = Color.White;
 
+        /// <summary>
+        /// The option ("All" or "First") after the last ':' of a server binding string, or an empty string
+        /// when there is none or that part ends an IPv6 address.
+        /// </summary>
+        private static string GetBindingMode(string input)
+        {
+            string[] tokens = input.Split(new char[] { ':' });
+            string mode = tokens.Length > 1 ? tokens[tokens.Length - 1].Trim() : string.Empty;
+            return IPHelper.IsBindingOption(mode) ? mode : string.Empty;
+        }
+
         private bool IsBindingStringValid(string input)
         {
             string[] subnets = null;
-            string mode = string.Empty;
-            string[] tokens = input.Split(new char[] { ':' });
-            if (tokens.Length > 1)
-            {
-                mode = tokens[tokens.Length - 1].Trim();
-            }
-            if (!IPHelper.IsBindingOption(mode))
-            {
-                mode = string.Empty; // the last part of an IPv6 address, no option
-            }
+            string mode = GetBindingMode(input);
 
             int stringLength = input.IndexOf(mode) - 1;
 
@@ -504,16 +506,7 @@ namespace TFTPServer.GUI
         private void LoadServerBinding(string input)
         {
             string[] subnets = new string[0];
-            string mode = string.Empty;
-            string[] tokens = input.Split(new char[] { ':' });
-            if (tokens.Length > 1)
-            {
-                mode = tokens[tokens.Length - 1].Trim();
-            }
-            if (!IPHelper.IsBindingOption(mode))
-            {
-                mode = string.Empty; // the last part of an IPv6 address, no option
-            }
+            string mode = GetBindingMode(input);
 
             int stringLength = input.IndexOf(mode) - 1;
 
@@ -557,16 +550,7 @@ namespace TFTPServer.GUI
             {
                 return TFTPServerStrings.TFTPServerGUI_MainForm_StatusBar_Any;
             }
-            string mode = string.Empty;
-            string[] splitOnColon = input.Split(new char[] { ':' });
-            if (splitOnColon.Length > 1)
-            {
-                mode = splitOnColon[splitOnColon.Length - 1].Trim();
-            }
-            if (!IPHelper.IsBindingOption(mode))
-            {
-                mode = string.Empty; // the last part of an IPv6 address, no option
-            }
+            string mode = GetBindingMode(input);
 
             int stringLength = input.IndexOf(mode) - 1;
             input = (stringLength >= 0) ? input.Remove(stringLength) : input;
